@@ -1,0 +1,183 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.ServiceModel;
+using System.Text;
+using KNmTInteBD;
+using KNmTInteWCF;
+using Midas;
+using Xunit;
+
+namespace KNmTInteBD.Tests
+{
+    // Every test goes through KNmTInte as the COM client does, to the stand-in server on one port.
+    public class KNmTInteTests : IDisposable
+    {
+        private const int Puerto = 8524;
+        private ServiceHost host = Servidor.Abrir(Puerto);
+
+        public void Dispose()
+        {
+            host.Abort();
+        }
+
+        private static KNmTInte Conectar(string usuario, out int lnRetorno, out object loDatos, out string lsError)
+        {
+            KNmTInte kntInte = new KNmTInte();
+            kntInte.Set_Appserver("localhost", Puerto.ToString());
+            lnRetorno = kntInte.ProgramLogin(new object[] { usuario, "secreto" }, out loDatos, out lsError);
+            return kntInte;
+        }
+
+        private static KNmTInte Conectar()
+        {
+            int lnRetorno;
+            object loDatos;
+            string lsError;
+            return Conectar("ana", out lnRetorno, out loDatos, out lsError);
+        }
+
+        private static object ObtenerRegistros(IAppServer appServer, string proveedor)
+        {
+            int lnRegistros;
+            object parametros = DBNull.Value, ownerData = null;
+            object paquete = appServer.AS_GetRecords(proveedor, -1, out lnRegistros, 0, null, ref parametros, ref ownerData);
+            Assert.Equal(1, lnRegistros);
+            Assert.Equal("", parametros);
+            return paquete;
+        }
+
+        private static void Reiniciar(ref ServiceHost host)
+        {
+            host.Abort();
+            host = Servidor.Abrir(Puerto);
+        }
+
+        [Fact]
+        public void ProgramLogin_DevuelveElUsuarioOElErrorDelServidor()
+        {
+            int lnRetorno;
+            object loDatos;
+            string lsError;
+            using (Conectar("ana", out lnRetorno, out loDatos, out lsError))
+            {
+                Assert.Equal(0, lnRetorno);
+                Assert.Equal("ana", ((object[])loDatos)[0]);
+            }
+            using (Conectar("", out lnRetorno, out loDatos, out lsError))
+            {
+                Assert.Equal(1, lnRetorno);
+                Assert.Equal("Usuario requerido", lsError);
+            }
+        }
+
+        [Fact]
+        public void IAppServer_PasaCadaLlamadaAlServidor()
+        {
+            using (KNmTInte kntInte = Conectar())
+            {
+                IAppServer appServer = kntInte;
+                byte[] delta = Encoding.UTF8.GetBytes("paquete");
+                int lnErrores;
+                object ownerData = "dueño", parametros = "p";
+
+                Assert.Equal(DBNull.Value, appServer.AS_ApplyUpdates("Empleados", delta, 0, out lnErrores, ref ownerData));
+                Assert.Equal(0, lnErrores);
+                Assert.Equal(delta, ObtenerRegistros(appServer, "Empleados"));
+                Assert.Contains("Empleados", (string)appServer.AS_GetProviderNames());
+                Assert.Equal("", appServer.AS_DataRequest("Empleados", DBNull.Value));
+                Assert.Equal("dueño", appServer.AS_GetParams("Empleados", ref ownerData));
+                Assert.Equal("fila", appServer.AS_RowRequest("Empleados", "fila", 1, ref ownerData));
+
+                StringWriter salida = new StringWriter();
+                Console.SetOut(salida);
+                appServer.AS_Execute("Empleados", "UPDATE", ref parametros, ref ownerData);
+                Assert.Contains("AS_Execute(Empleados, UPDATE, p, dueño)", salida.ToString());
+            }
+        }
+
+        [Fact]
+        public void Generic_DevuelveElArregloYSuLongitud()
+        {
+            using (KNmTInte kntInte = Conectar())
+            {
+                object loSalida;
+                Assert.Equal(2, kntInte.Generic(new object[] { "a", "b" }, out loSalida));
+                Assert.Equal(new object[] { "a", "b" }, loSalida);
+                Assert.Equal(1, kntInte.Generic(DBNull.Value, out loSalida));
+                Assert.Equal(new object[] { "" }, loSalida);
+            }
+        }
+
+        [Fact]
+        public void BuscarFechaServidor_DevuelveLaFechaActual()
+        {
+            using (KNmTInte kntInte = Conectar())
+                Assert.InRange(kntInte.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        }
+
+        [Fact]
+        public void Programas_LlegaCadaArgumentoAlServidor()
+        {
+            using (KNmTInte kntInte = Conectar())
+            {
+                object loSalida;
+                string lsError;
+                kntInte.BuscarPathProgramaArreglo(new object[] { "NMPROG" }, "", "U", "ana", out loSalida);
+                Assert.Equal(new object[] { "NMPROG" }, loSalida);
+                Assert.Equal(3, kntInte.GenerarRMT(new object[] { 1, 2, 3 }));
+                Assert.Equal(0, kntInte.EjecutarSQL(new object[] { "SELECT 1" }, out loSalida, out lsError));
+                Assert.Equal(new object[] { "SELECT 1" }, loSalida);
+
+                StringWriter salida = new StringWriter();
+                Console.SetOut(salida);
+                kntInte.ActualizarSalidas("NMPROG");
+                kntInte.AsignaEmpresa(new object[] { "EMP01" });
+                Assert.Contains("ActualizarSalidas(NMPROG)", salida.ToString());
+                Assert.Contains("AsignaEmpresa(EMP01)", salida.ToString());
+            }
+        }
+
+        [Fact]
+        public void CanalRoto_ConectaDeNuevoIngresaYRepiteLaLlamada()
+        {
+            using (KNmTInte kntInte = Conectar())
+            {
+                object ownerData = null, loSalida;
+                string lsError;
+                int lnErrores;
+                kntInte.AS_ApplyUpdates("Cargos", new byte[] { 7 }, 0, out lnErrores, ref ownerData);
+
+                Reiniciar(ref host);
+                Assert.Equal(new byte[] { 7 }, ObtenerRegistros(kntInte, "Cargos"));
+                Reiniciar(ref host);
+                Assert.Equal(0, kntInte.EjecutarSQL(new object[] { "SELECT 1" }, out loSalida, out lsError));
+            }
+
+            int lnRetorno;
+            object loDatos;
+            string lsTexto;
+            using (KNmTInte kntInte = Conectar("", out lnRetorno, out loDatos, out lsTexto))
+            {
+                Reiniciar(ref host);
+                COMException ex = Assert.Throws<COMException>(() => ObtenerRegistros(kntInte, "Cargos"));
+                Assert.Equal("Usuario requerido", ex.Message);
+            }
+        }
+
+        [Fact]
+        public void FallaDelServidor_LlegaComoCOMException()
+        {
+            using (KNmTInte kntInte = Conectar())
+                Assert.Contains("Proveedor no encontrado: Nadie", Assert.Throws<COMException>(() => ObtenerRegistros(kntInte, "Nadie")).Message);
+        }
+
+        [Fact]
+        public void Dispose_CierraElCanal()
+        {
+            KNmTInte kntInte = Conectar();
+            kntInte.Dispose();
+            Assert.Throws<COMException>(() => kntInte.BuscarFechaServidor());
+        }
+    }
+}
