@@ -47,7 +47,7 @@ namespace KNmTInteBD.Tests
             return paquete;
         }
 
-        private static void Reiniciar(ref ServiceHost host)
+        private void Reiniciar()
         {
             host.Abort();
             host = Servidor.Abrir(Puerto);
@@ -148,9 +148,9 @@ namespace KNmTInteBD.Tests
                 int lnErrores;
                 kntInte.AS_ApplyUpdates("Cargos", new byte[] { 7 }, 0, out lnErrores, ref ownerData);
 
-                Reiniciar(ref host);
+                Reiniciar();
                 Assert.Equal(new byte[] { 7 }, ObtenerRegistros(kntInte, "Cargos"));
-                Reiniciar(ref host);
+                Reiniciar();
                 Assert.Equal(0, kntInte.EjecutarSQL(new object[] { "SELECT 1" }, out loSalida, out lsError));
             }
 
@@ -159,7 +159,7 @@ namespace KNmTInteBD.Tests
             string lsTexto;
             using (KNmTInte kntInte = Conectar("", out lnRetorno, out loDatos, out lsTexto))
             {
-                Reiniciar(ref host);
+                Reiniciar();
                 COMException ex = Assert.Throws<COMException>(() => ObtenerRegistros(kntInte, "Cargos"));
                 Assert.Equal("Usuario requerido", ex.Message);
             }
