@@ -78,11 +78,7 @@ namespace KNmTInteBD
             {
                 InicializaServer();
 
-                loRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (loRetorno == null)
-                    loRetorno = DBNull.Value;
-
-                return loRetorno;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -315,13 +311,13 @@ namespace KNmTInteBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -536,11 +532,7 @@ namespace KNmTInteBD
             {
                 InicializaServer();
 
-                object[] arParams = (object[])pDataIN;
-                object[] pDataout;
-                lnRetorno = com.EjecutarSQL(arParams, out pDataout, out pStError);
-                pDataOUT = pDataout;
-                return lnRetorno;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
+using System.Threading;
 using KNmTInteBD;
 using KNmTInteWCF;
 using Midas;
@@ -143,15 +145,12 @@ namespace KNmTInteBD.Tests
         {
             using (KNmTInte kntInte = Conectar())
             {
-                object ownerData = null, loSalida;
-                string lsError;
+                object ownerData = null;
                 int lnErrores;
                 kntInte.AS_ApplyUpdates("Cargos", new byte[] { 7 }, 0, out lnErrores, ref ownerData);
 
                 Reiniciar();
                 Assert.Equal(new byte[] { 7 }, ObtenerRegistros(kntInte, "Cargos"));
-                Reiniciar();
-                Assert.Equal(0, kntInte.EjecutarSQL(new object[] { "SELECT 1" }, out loSalida, out lsError));
             }
 
             int lnRetorno;
@@ -162,6 +161,43 @@ namespace KNmTInteBD.Tests
                 Reiniciar();
                 COMException ex = Assert.Throws<COMException>(() => ObtenerRegistros(kntInte, "Cargos"));
                 Assert.Equal("Usuario requerido", ex.Message);
+            }
+        }
+
+        // Holds the server for a while in each call it prints, after it has got the call.
+        private class SalidaLenta : StringWriter
+        {
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                Thread.Sleep(1500);
+            }
+        }
+
+        private static void AcortarTiempo(KNmTInte kntInte)
+        {
+            object canal = typeof(KNmTInte).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kntInte);
+            ((IContextChannel)canal).OperationTimeout = TimeSpan.FromSeconds(1);
+        }
+
+        [Fact]
+        public void TiempoAgotado_NoRepiteLaActualizacionQueElServidorYaRecibio()
+        {
+            using (KNmTInte kntInte = Conectar())
+            {
+                object ownerData = null, loSalida;
+                string lsError;
+                int lnErrores;
+                SalidaLenta salida = new SalidaLenta();
+                Console.SetOut(salida);
+
+                AcortarTiempo(kntInte);
+                Assert.Throws<COMException>(() => kntInte.AS_ApplyUpdates("Puestos", new byte[] { 1 }, 0, out lnErrores, ref ownerData));
+                AcortarTiempo(kntInte);
+                Assert.Throws<COMException>(() => kntInte.EjecutarSQL(new object[] { "DELETE" }, out loSalida, out lsError));
+                Assert.Equal(0, kntInte.EjecutarSQL(new object[] { "SELECT 1" }, out loSalida, out lsError));
+                Assert.Single(salida.ToString().Split('\n'), linea => linea.StartsWith("AS_ApplyUpdates(Puestos"));
+                Assert.Single(salida.ToString().Split('\n'), linea => linea.StartsWith("EjecutarSQL(DELETE)"));
             }
         }
 
