@@ -196,8 +196,9 @@ namespace KNmTInteBD.Tests
                 AcortarTiempo(kntInte);
                 Assert.Throws<COMException>(() => kntInte.EjecutarSQL(new object[] { "DELETE" }, out loSalida, out lsError));
                 Assert.Equal(0, kntInte.EjecutarSQL(new object[] { "SELECT 1" }, out loSalida, out lsError));
-                Assert.Single(salida.ToString().Split('\n'), linea => linea.StartsWith("AS_ApplyUpdates(Puestos"));
-                Assert.Single(salida.ToString().Split('\n'), linea => linea.StartsWith("EjecutarSQL(DELETE)"));
+                string[] lineas = salida.ToString().Split('\n');
+                Assert.Single(lineas, linea => linea.StartsWith("AS_ApplyUpdates(Puestos"));
+                Assert.Single(lineas, linea => linea.StartsWith("EjecutarSQL(DELETE)"));
             }
         }
 

@@ -26,8 +26,8 @@ namespace KNmTInteWCF
         public static void Main(string[] args)
         {
             int puerto = args.Length > 0 ? int.Parse(args[0]) : 8523;
-            Abrir(puerto);
-            Console.WriteLine("KNmTInteWCF escuchando en net.tcp://localhost:" + puerto + "/KNmTInteWCF");
+            ServiceHost host = Abrir(puerto);
+            Console.WriteLine("KNmTInteWCF escuchando en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
