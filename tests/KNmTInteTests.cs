@@ -20,7 +20,7 @@ namespace KNmTInteBD.Tests
 
         public void Dispose()
         {
-            host.Abort();
+            host.Close();
         }
 
         private static KNmTInte Conectar(string usuario, out int lnRetorno, out object loDatos, out string lsError)
@@ -51,7 +51,7 @@ namespace KNmTInteBD.Tests
 
         private void Reiniciar()
         {
-            host.Abort();
+            host.Close();
             host = Servidor.Abrir(Puerto);
         }
 
