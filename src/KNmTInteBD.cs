@@ -40,8 +40,7 @@ namespace KNmTInteBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            ServiceWrapper<IKNmTInteWCF> wrapper = new KactusDiscovery.ServiceWrapper<IKNmTInteWCF>(valueA, valueB);
-            com = wrapper.Channel;
+            com = new ServiceWrapper<IKNmTInteWCF>(valueA, valueB).Channel;
         }
 
 
@@ -52,7 +51,7 @@ namespace KNmTInteBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object loRetorno = new object();
+            object loRetorno;
             try
             {
                 loRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -95,14 +94,14 @@ namespace KNmTInteBD
                 Params = "";
 
             object[] vParams;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 vParams = (object[])Params;
             else
             {
                 vParams = new object[1];
                 vParams[0] = Params;
             }
-            object loRetorno = new object();
+            object loRetorno;
             try
             {
                 loRetorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
@@ -170,13 +169,9 @@ namespace KNmTInteBD
 
         public object AS_GetProviderNames()
         {
-            object loRetorno = new object();
             try
             {
-          
-                loRetorno = com.AS_GetProviderNames();
-               
-                return loRetorno;
+                return com.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -185,9 +180,7 @@ namespace KNmTInteBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                loRetorno = com.AS_GetProviderNames();
-            
-                return loRetorno;
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException ex)
             {
@@ -201,13 +194,9 @@ namespace KNmTInteBD
 
         public object AS_GetParams(string ProviderName,ref object OwnerData)
         {
-            object loRetorno = new object();
             try
             {
-           
-                loRetorno = com.AS_GetParams(ProviderName, ref OwnerData);
-               
-                return loRetorno;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -217,9 +206,7 @@ namespace KNmTInteBD
             {
                 InicializaServer();
 
-                loRetorno = com.AS_GetParams(ProviderName, ref OwnerData);
-
-                return loRetorno;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -233,13 +220,9 @@ namespace KNmTInteBD
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-            object loRetorno = new object();
             try
             {
-          
-                loRetorno = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-              
-                return loRetorno;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -249,9 +232,7 @@ namespace KNmTInteBD
             {
                 InicializaServer();
 
-                loRetorno = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-
-                return loRetorno;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -301,7 +282,7 @@ namespace KNmTInteBD
                 loRetorno = com.ProgramLogin(p_data_inret, out p_data_inret, out p_txtError);
                 p_data_out = p_data_inret;
 
-                return (int)loRetorno;
+                return loRetorno;
             }
             catch (FaultException ex)
             {
@@ -341,7 +322,7 @@ namespace KNmTInteBD
                 object[] pDataInret;
                 loRetorno = com.Generic(arParams, out pDataInret);
                 pDataOUT = pDataInret;
-                return (int)loRetorno;
+                return loRetorno;
             }
             catch (FaultException ex)
             {
@@ -366,9 +347,7 @@ namespace KNmTInteBD
         {
             try
             {
-                System.DateTime ldFecha;
-                ldFecha = com.BuscarFechaServidor();
-                return ldFecha;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -451,10 +430,7 @@ namespace KNmTInteBD
             {
                 object[] arParams = (object[])pDataIN;
 
-                int lnRetorno;
-                lnRetorno = com.GenerarRMT(arParams);
-
-                return lnRetorno;
+                return com.GenerarRMT(arParams);
             }
             catch (FaultException ex)
             {
@@ -504,7 +480,7 @@ namespace KNmTInteBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            int lnRetorno = new int();
+            int lnRetorno;
             try
             {
                 object[] arParams = (object[])pDataIN;
